@@ -13,35 +13,24 @@ static string Particles(ParticleSystem stones, ParticleSystem smoke, ParticleSys
 }
 
 Console.WriteLine("== Blade and ripper dust ==");
-DozerScene dozer = new DozerScene();
-dozer.Dozer.SendMessage("Start");
-dozer.Gearbox.automaticGear = GearboxAutomaticGear.D;
-dozer.Body.velocity = new Vector3(0, 0, 2);
-dozer.Terrain.gameObject.SendMessage("OnTriggerEnter", dozer.BladeShape);
-dozer.Terrain.gameObject.SendMessage("OnTriggerEnter", dozer.RipperShape);
-for (int frame = 0; frame < 3; frame++)
+DozerScene dozer = new DozerScene().StartDigging();
+void PrintDust(string step)
 {
-    if (frame == 1)
-    {
-        Console.WriteLine("-- blade lowered to 0.2 m and tilted 10 degrees, ripper lowered to 0.25 m");
-        dozer.Blade.transform.localPosition = new Vector3(0, 0.2f, 3);
-        dozer.Blade.transform.localRotation = Quaternion.Euler(0, 0, 10);
-        dozer.Ripper.transform.localPosition = new Vector3(0, 0.25f, -3);
-    }
-    if (frame == 2)
-    {
-        Console.WriteLine("-- gearbox in N");
-        dozer.Gearbox.automaticGear = GearboxAutomaticGear.N;
-    }
     dozer.Dozer.SendMessage("Update");
-    Console.WriteLine($"blade:  {Particles(dozer.Blade.stones, dozer.Blade.stonesSmoke, dozer.Blade.ambiental)}");
+    Console.WriteLine($"-- {step}\nblade:  {Particles(dozer.Blade.stones, dozer.Blade.stonesSmoke, dozer.Blade.ambiental)}");
     Console.WriteLine($"ripper: {Particles(dozer.Ripper.stones, dozer.Ripper.stonesSmoke, dozer.Ripper.ambiental)}");
 }
+PrintDust("in D at 7.2 km/h, both tools in the ground, blade at 1.5 m, ripper at 0.8 m");
+dozer.Blade.transform.localPosition = new Vector3(0, 0.2f, 3);
+dozer.Blade.transform.localRotation = Quaternion.Euler(0, 0, 10);
+dozer.Ripper.transform.localPosition = new Vector3(0, 0.25f, -3);
+PrintDust("blade lowered to 0.2 m and tilted 10 degrees, ripper lowered to 0.25 m");
+dozer.Gearbox.automaticGear = GearboxAutomaticGear.N;
+PrintDust("gearbox in N");
 
 Console.WriteLine("\n== Crane cargo, height and download zone ==");
 CraneScene crane = new CraneScene();
-crane.Cargo.SendMessage("Start");
-DownloadCargoZoneDescriptor zone = crane.Zone.GetComponent<DownloadCargoZoneDescriptor>();
+DownloadCargoZoneDescriptor zone = crane.ZoneDescriptor;
 void PrintCargo()
 {
     ConfigurableJoint joint = crane.Cargo.GetComponent<ConfigurableJoint>();
@@ -54,7 +43,7 @@ void PrintCargo()
 }
 crane.Controller.SetTriggerContactMat();
 Console.WriteLine($"hook touches the trigger: trigger material {crane.Descriptor.HookTriggerGO.material.name}");
-crane.Controller.CollectCargo(crane.Hook.transform, crane.Hook);
+crane.StartHooked();
 PrintCargo();
 Console.WriteLine("-- load carried into the download zone");
 crane.Cargo.transform.localPosition = new Vector3(10, 1, 0);

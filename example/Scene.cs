@@ -46,13 +46,13 @@ public static class Scene
 /// <summary>A dozer with its blade in front and its ripper behind, on terrain at height 0.</summary>
 public class DozerScene
 {
-    public readonly GameObject Dozer = new GameObject("Dozer");
-    public readonly AGXCollisionWithTerrain Terrain = new GameObject("Terrain").AddComponent<AGXCollisionWithTerrain>();
-    public readonly Rigidbody Body;
-    public readonly GearboxComponent Gearbox;
-    public readonly BladeParticlesFXDescriptor Blade;
-    public readonly RipperParticlesFXDescriptor Ripper;
-    public readonly BoxCollider BladeShape, RipperShape;
+    public GameObject Dozer = new GameObject("Dozer");
+    public AGXCollisionWithTerrain Terrain = new GameObject("Terrain").AddComponent<AGXCollisionWithTerrain>();
+    public Rigidbody Body;
+    public GearboxComponent Gearbox;
+    public BladeParticlesFXDescriptor Blade;
+    public RipperParticlesFXDescriptor Ripper;
+    public BoxCollider BladeShape, RipperShape;
 
     public DozerScene()
     {
@@ -103,18 +103,30 @@ public class DozerScene
         Scene.Set(ripperFX, "collisionWithTerrain", Terrain);
         Scene.Set(ripperFX, "sensorControllerComponent", sensor);
         Scene.Set(ripperFX, "descriptor", Ripper);
+    }
 
+    /// <summary>Starts the dozer, and it drives on in D with the blade and the ripper in the ground.</summary>
+    public DozerScene StartDigging()
+    {
+        Dozer.SendMessage("Start");
+        Gearbox.automaticGear = GearboxAutomaticGear.D;
+        Body.velocity = new Vector3(0, 0, 2);
+        Terrain.gameObject.SendMessage("OnTriggerEnter", BladeShape);
+        Terrain.gameObject.SendMessage("OnTriggerEnter", RipperShape);
+        Dozer.SendMessage("Update");
+        return this;
     }
 }
 
 /// <summary>A 2 x 1 x 2 m load standing at (0, 5, 0) above ground on layer 8, a hook and a download zone.</summary>
 public class CraneScene
 {
-    public readonly GameObject Cargo = new GameObject("Cargo");
-    public readonly Rigidbody Hook = new GameObject("Hook").AddComponent<Rigidbody>();
-    public readonly BoxCollider Zone = Scene.Add<BoxCollider>("DownloadZone", null, 10, 1, 0);
-    public readonly CraneCargoDescriptor Descriptor;
-    public readonly CargoCraneController Controller;
+    public GameObject Cargo = new GameObject("Cargo");
+    public Rigidbody Hook = new GameObject("Hook").AddComponent<Rigidbody>();
+    public BoxCollider Zone = Scene.Add<BoxCollider>("DownloadZone", null, 10, 1, 0);
+    public DownloadCargoZoneDescriptor ZoneDescriptor;
+    public CraneCargoDescriptor Descriptor;
+    public CargoCraneController Controller;
 
     public CraneScene()
     {
@@ -123,11 +135,11 @@ public class CraneScene
         ground.gameObject.layer = 8;
 
         Zone.size = new Vector3(4, 2, 4);
-        DownloadCargoZoneDescriptor zone = Zone.gameObject.AddComponent<DownloadCargoZoneDescriptor>();
-        zone.DownloadZoneCollider = Zone;
-        zone.zoneRenderer = Zone.gameObject.AddComponent<MeshRenderer>();
-        zone.defaultMat = zone.zoneRenderer.material = new Material("ZoneDefault");
-        zone.highlightMat = new Material("ZoneHighlight");
+        ZoneDescriptor = Zone.gameObject.AddComponent<DownloadCargoZoneDescriptor>();
+        ZoneDescriptor.DownloadZoneCollider = Zone;
+        ZoneDescriptor.zoneRenderer = Zone.gameObject.AddComponent<MeshRenderer>();
+        ZoneDescriptor.defaultMat = ZoneDescriptor.zoneRenderer.material = new Material("ZoneDefault");
+        ZoneDescriptor.highlightMat = new Material("ZoneHighlight");
 
         Cargo.transform.localPosition = new Vector3(0, 5, 0);
         Descriptor = Cargo.AddComponent<CraneCargoDescriptor>();
@@ -147,17 +159,25 @@ public class CraneScene
         Controller = Cargo.AddComponent<CargoCraneController>();
         Scene.Set(Controller, "_whatIsGround", (LayerMask)(1 << 8));
     }
+
+    /// <summary>Starts the scene and the crane hooks the load.</summary>
+    public CraneScene StartHooked()
+    {
+        Cargo.SendMessage("Start");
+        Controller.CollectCargo(Hook.transform, Hook);
+        return this;
+    }
 }
 
 /// <summary>A truck with a 20 t payload and a retarder, a second user vehicle and the scene's services.</summary>
 public class TruckScene
 {
-    public readonly GameObject Context = new GameObject("SceneContext");
-    public readonly VehicleService Vehicles;
-    public readonly SimulatorModes Modes;
-    public readonly CargoManager Cargo;
-    public readonly RetarderComponent Retarder;
-    public readonly CargoAndRetarder CargoAndRetarder;
+    public GameObject Context = new GameObject("SceneContext");
+    public VehicleService Vehicles;
+    public SimulatorModes Modes;
+    public CargoManager Cargo;
+    public RetarderComponent Retarder;
+    public CargoAndRetarder CargoAndRetarder;
 
     public TruckScene(float payload = 20000)
     {
