@@ -35,10 +35,10 @@ public static class Scene
     public static VehicleSizeTest SizeTest()
     {
         VehicleBase vehicle = new GameObject("Loader").AddComponent<VehicleBase>();
-        vehicle.transform.localPosition = new Vector3(5, 0, 0);
-        vehicle.transform.localRotation = Quaternion.Euler(0, 90, 0);
         Add<BoxCollider>("Body", vehicle.transform, 0, 1, 0).size = new Vector3(3, 2, 8);
         Add<BoxCollider>("Marker", vehicle.transform, 0, 1, 10).gameObject.layer = 1;
+        vehicle.transform.localPosition = new Vector3(5, 0, 0);
+        vehicle.transform.localRotation = Quaternion.Euler(0, 90, 0);
         return vehicle.gameObject.AddComponent<VehicleSizeTest>();
     }
 }
@@ -60,7 +60,7 @@ public class DozerScene
         Dozer.AddComponent<VehicleBase>();
         Dozer.AddComponent<VehicleContainer>();
         Gearbox = Dozer.AddComponent<GearboxComponent>();
-        SensorControllerComponent sensor = Dozer.AddComponent<SensorControllerComponent>();
+        Dozer.AddComponent<SensorControllerComponent>();
 
         Blade = Scene.Add<BladeParticlesFXDescriptor>("Blade", Dozer.transform, 0, 1.5f, 3);
         Blade.stones = Scene.Add<ParticleSystem>("Stones", Blade.transform, 0, 0, 0);
@@ -82,12 +82,7 @@ public class DozerScene
         Blade.maxOffsetX = 1.5f;
         Blade.offsetFactor = 2;
         Blade.tiltHeightFactor = 1;
-        BladeShape = Scene.Add<BoxCollider>("BladeShape", Blade.transform, 0, 0, 0);
-        BladeShape.gameObject.tag = "Bucket";
-        BladeParticlesFXComponent bladeFX = Dozer.AddComponent<BladeParticlesFXComponent>();
-        Scene.Set(bladeFX, "collisionWithTerrain", Terrain);
-        Scene.Set(bladeFX, "sensorControllerComponent", sensor);
-        Scene.Set(bladeFX, "descriptor", Blade);
+        BladeShape = Tool<BladeParticlesFXComponent>(Blade, "Bucket");
 
         Ripper = Scene.Add<RipperParticlesFXDescriptor>("Ripper", Dozer.transform, 0, 0.8f, -3);
         Ripper.stones = Scene.Add<ParticleSystem>("Stones", Ripper.transform, 0, 0, 0);
@@ -97,12 +92,19 @@ public class DozerScene
         Ripper.maxRelativeHeight = 1;
         Ripper.minShapePositionY = -0.3f;
         Ripper.maxShapePositionY = 0.3f;
-        RipperShape = Scene.Add<BoxCollider>("RipperShape", Ripper.transform, 0, 0, 0);
-        RipperShape.gameObject.tag = "Ripper";
-        RipperParticlesFXComponent ripperFX = Dozer.AddComponent<RipperParticlesFXComponent>();
-        Scene.Set(ripperFX, "collisionWithTerrain", Terrain);
-        Scene.Set(ripperFX, "sensorControllerComponent", sensor);
-        Scene.Set(ripperFX, "descriptor", Ripper);
+        RipperShape = Tool<RipperParticlesFXComponent>(Ripper, "Ripper");
+    }
+
+    // The tool's dust component, and the tool's shape, tagged, that touches the terrain.
+    BoxCollider Tool<T>(Component descriptor, string tag) where T : BaseVehicleComponent, new()
+    {
+        T fx = Dozer.AddComponent<T>();
+        Scene.Set(fx, "collisionWithTerrain", Terrain);
+        Scene.Set(fx, "sensorControllerComponent", Dozer.GetComponent<SensorControllerComponent>());
+        Scene.Set(fx, "descriptor", descriptor);
+        BoxCollider shape = Scene.Add<BoxCollider>(tag, descriptor.transform, 0, 0, 0);
+        shape.gameObject.tag = tag;
+        return shape;
     }
 
     /// <summary>Starts the dozer, and it drives on in D with the blade and the ripper in the ground.</summary>
