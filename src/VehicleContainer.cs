@@ -30,9 +30,10 @@ namespace VehicleDynamics.ComponentBasedModel
             return GetComponentInChildren<T>();
         }
 
+        // The interior parts are found the same way as any other part of the vehicle.
         public T GetInteriorComponent<T>()
         {
-            return GetComponentInChildren<T>();
+            return GetVehicleComponent<T>();
         }
     }
 }
