@@ -181,7 +181,7 @@ public class TruckScene
     public RetarderComponent Retarder;
     public CargoAndRetarder CargoAndRetarder;
 
-    public TruckScene(float payload = 20000)
+    public TruckScene(float payload = 20000, bool cargoOnTruck = true)
     {
         Vehicles = Context.AddComponent<VehicleService>();
         Modes = Context.AddComponent<SimulatorModes>();
@@ -198,11 +198,12 @@ public class TruckScene
         }
 
         GameObject truck = Vehicles.vehicles[0].gameObject;
-        Cargo = truck.AddComponent<CargoManager>();
+        GameObject holder = cargoOnTruck ? truck : new GameObject("Cargo");
+        Cargo = holder.AddComponent<CargoManager>();
         Scene.Set(Cargo, "payload", payload);
         Retarder = Scene.Add<RetarderComponent>("Retarder", truck.transform, 0, 0, 0);
         Scene.Set(Retarder, "settings", new RetarderSettings { maxTorque = 3000, peakTorque = 3600 });
-        CargoAndRetarder = truck.AddComponent<CargoAndRetarder>();
+        CargoAndRetarder = holder.AddComponent<CargoAndRetarder>();
     }
 
     /// <summary>Runs the installer and injects as the scene context does, then sends Start.</summary>

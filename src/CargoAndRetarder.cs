@@ -44,12 +44,12 @@ public class CargoAndRetarder : MonoBehaviour
 
         retarder = vs.MainVehicle.Dynamics.GetInteriorComponent<IRetarder>();
 
-        // Uses the ICargo of the first vehicle that has one, replacing the component found above.
+        // Uses the ICargo of the first vehicle that has one in place of the component found above; with none, that component stays.
         foreach (IUserVehicle v in vs)
         {
-            cargo = v.Dynamics.GetInteriorComponent<ICargo>();
+            ICargo vehicleCargo = v.Dynamics.GetInteriorComponent<ICargo>();
 
-            if (cargo != null) break;
+            if (vehicleCargo != null) { cargo = vehicleCargo; break; }
         }
 
         retarder = vs.MainVehicle.Dynamics.GetInteriorComponent<IRetarder>();

@@ -137,10 +137,12 @@ public class JobTests
         Assert.False(ZoneLit(crane, 10));
     }
 
-    [Fact]
-    public void RetarderAndEveryTyreFollowFillLevelWithoutCompounding()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void RetarderAndEveryTyreFollowFillLevelWithoutCompounding(bool cargoOnTruck)
     {
-        TruckScene trucks = new TruckScene();
+        TruckScene trucks = new TruckScene(cargoOnTruck: cargoOnTruck);
         trucks.Start();
         trucks.Cargo.SetLoad(10000);
         Assert.Equal(2700f, trucks.Retarder.MaxTorque, 2);
