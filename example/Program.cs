@@ -1,4 +1,4 @@
-// Plays the engine's part: builds each job's scene, sends the engine's messages and prints what
+// Plays the engine's part: builds each script's scene, sends the engine's messages and prints what
 // the scripts computed. An optional argument names the wheel settings file to load.
 using System;
 using System.IO;

@@ -8,7 +8,7 @@ using VehicleDynamics.Sensor;
 using VehiclePhysics;
 
 /// <summary>
-/// Builds each job's objects as a scene would, serialized fields included.
+/// Builds each script's objects as a scene would, serialized fields included.
 /// </summary>
 public static class Scene
 {
